@@ -1,0 +1,39 @@
+using System.Windows;
+using System.Windows.Input;
+using Microsoft.Toolkit.Mvvm.ComponentModel;
+using Microsoft.Toolkit.Mvvm.Input;
+using LanvaDex.Model.Base;
+using System.Windows.Controls.Primitives;
+using CymeTix.Model.xplane;
+
+namespace LanvaDex.ViewModel
+{
+    /// <summary>
+    /// View model for the update popup, exposing commands to update now or later.
+    /// </summary>
+    public class UdaptePopupViewModel : ObservableObject
+    {
+        public UdaptePopupViewModel()
+        {
+            this.UpdateNowCommand = new RelayCommand(UpdateNow);
+            this.UpdateLaterCommand = new RelayCommand(UpdateLater);
+        }
+
+        public ICommand UpdateNowCommand { get; }
+        public ICommand UpdateLaterCommand { get; }
+
+        private void Exit()
+        {
+            // Shutdown ends the whole application, not only the popup.
+            Application.Current.Shutdown();
+        }
+
+        private void UpdateNow()
+        {
+        }
+
+        private void UpdateLater()
+        {
+        }
+    }
+}
