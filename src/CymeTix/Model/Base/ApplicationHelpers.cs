@@ -1,4 +1,3 @@
-using CymeTix.Model.ExternalApps;
 using CymeTix.Properties;
 
 namespace CymeTix.Model.Base

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MobiFlight;
 using System.Windows;
 using System.Runtime.InteropServices;
-using MobiFlight.Properties;
 using System.Linq;
 using CymeTix.Model.XPC;
 using Microsoft.FlightSimulator.SimConnect;

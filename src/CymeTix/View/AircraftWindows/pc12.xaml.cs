@@ -1,4 +1,3 @@
-using CymeTix.Classes.Gauges;
 using System.Windows;
 using System.Windows.Controls;
 
