@@ -116,8 +116,6 @@ namespace Microsoft.FlightSimulator.SimConnect
 
         public void RegisterDataDefineStruct<T>(Enum dwID) { }
 
-        public void ClearDataDefinition(Enum DefineID) { }
-
         public void RequestDataOnSimObject(Enum RequestID, Enum DefineID, uint ObjectID, SIMCONNECT_PERIOD Period, SIMCONNECT_DATA_REQUEST_FLAG Flags, uint origin, uint interval, uint limit) { }
 
         public void RequestDataOnSimObjectType(Enum RequestID, Enum DefineID, uint dwRadiusMeters, SIMCONNECT_SIMOBJECT_TYPE type) { }

@@ -168,5 +168,53 @@ namespace CymeTix.Properties {
                 this["GnsTwoScreenName"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("NotSet")]
+        public string ActiveMsfsVersion {
+            get {
+                return ((string)(this["ActiveMsfsVersion"]));
+            }
+            set {
+                this["ActiveMsfsVersion"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool AutoStart {
+            get {
+                return ((bool)(this["AutoStart"]));
+            }
+            set {
+                this["AutoStart"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool BoostMode {
+            get {
+                return ((bool)(this["BoostMode"]));
+            }
+            set {
+                this["BoostMode"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool BoostOverlayDontShowAgain {
+            get {
+                return ((bool)(this["BoostOverlayDontShowAgain"]));
+            }
+            set {
+                this["BoostOverlayDontShowAgain"] = value;
+            }
+        }
     }
 }

@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using static MobiFlight.SimConnectMSFS.WasmModuleUpdater;
+using cymetix = CymeTix.Properties.Settings;
 
 namespace LanvaDex.ViewModel
 {
@@ -23,7 +24,7 @@ namespace LanvaDex.ViewModel
     {
         public MSFS2020WindowViewModel() : base()
         {
-            SetMsfsVersionCommand = new Microsoft.Toolkit.Mvvm.Input.RelayCommand<string>(SetMsfsActiveVersion);
+            SetMsfsVersionCommand = new CommunityToolkit.Mvvm.Input.RelayCommand<string>(SetMsfsActiveVersion);
             // The base class works through SimCache, so it must point at the same SimConnectCache
             // instance these handlers listen to.
             SimCache = SimConnectCache;

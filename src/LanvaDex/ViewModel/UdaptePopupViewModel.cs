@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
-using Microsoft.Toolkit.Mvvm.ComponentModel;
-using Microsoft.Toolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
 using LanvaDex.Model.Base;
 using System.Windows.Controls.Primitives;
 using CymeTix.Model.xplane;

@@ -42,7 +42,7 @@ namespace LanvaDex.ViewModel
 
         public XplaneWindowViewModel() : base()
         {
-            CloseDeactivateOverlayCommand = new Microsoft.Toolkit.Mvvm.Input.RelayCommand(CloseDeactivateOverlay);
+            CloseDeactivateOverlayCommand = new CommunityToolkit.Mvvm.Input.RelayCommand(CloseDeactivateOverlay);
             SimCache = xplaneCache;
             // Runs on every Connected event. The profile loads first because GetSimVars reads from
             // it, then the cache starts, then the subscriptions are made.
@@ -60,6 +60,8 @@ namespace LanvaDex.ViewModel
                     xplaneCache.subscribeDataRef(simVar, (result) => { OnDataRefChanged(simVar, result); });
             };
         }
+
+        protected override string UpdateMode => "xplane";
 
         private void CloseDeactivateOverlay()
         {

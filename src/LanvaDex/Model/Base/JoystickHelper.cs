@@ -51,6 +51,32 @@ namespace LanvaDex.Model.Base
         }
 
 
+        /// <summary>
+        /// Enumerates the attached game controllers and keeps those of a supported type whose name
+        /// DeviceNameMapping knows. Each gets the next key, its friendly name and its index among
+        /// the devices of that friendly name.
+        /// </summary>
+        public void Connect(IntPtr handle)
+        {
+            JoystickMapping.Clear();
+            var devicesPerName = new Dictionary<string, int>();
+
+            using (var directInput = new DirectInput())
+            {
+                foreach (var d in directInput.GetDevices(DeviceClass.GameControl, DeviceEnumerationFlags.AttachedOnly))
+                {
+                    if (!IsSupportedDeviceType(d) || !DeviceNameMapping.TryGetValue(d.InstanceName, out var friendlyName))
+                    {
+                        continue;
+                    }
+
+                    devicesPerName.TryGetValue(friendlyName, out var index);
+                    devicesPerName[friendlyName] = index + 1;
+                    JoystickMapping[JoystickMapping.Count] = new Tuple<string, int>(friendlyName, index);
+                }
+            }
+        }
+
         public static Dictionary<int, Tuple<string, int>> DetectSelnotoDevices()
         {
             // A new helper on each call, so the mapping reflects the devices present at that
