@@ -11,38 +11,27 @@ namespace SharpDX.DirectInput
 {
     public enum DeviceType
     {
-        Device = 17,
-        Mouse = 18,
-        Keyboard = 19,
         Joystick = 20,
         Gamepad = 21,
-        Driving = 22,
         Flight = 23,
         FirstPerson = 24,
-        ControlDevice = 25,
-        ScreenPointer = 26,
-        Remote = 27,
         Supplemental = 28,
     }
 
     public enum DeviceClass
     {
-        All = 0,
         GameControl = 4,
     }
 
     [Flags]
     public enum DeviceEnumerationFlags
     {
-        AllDevices = 0,
         AttachedOnly = 1,
     }
 
     public class DeviceInstance
     {
-        public Guid InstanceGuid { get; set; }
         public string InstanceName { get; set; }
-        public string ProductName { get; set; }
         public DeviceType Type { get; set; }
     }
 
@@ -68,9 +57,7 @@ namespace SharpDX.DirectInput
                 }
                 result.Add(new DeviceInstance
                 {
-                    InstanceGuid = Guid.NewGuid(),
                     InstanceName = name,
-                    ProductName = name,
                     Type = type.Value,
                 });
             }

@@ -10,76 +10,49 @@ namespace Microsoft.FlightSimulator.SimConnect
 {
     public enum SIMCONNECT_DATATYPE
     {
-        INVALID,
-        INT32,
-        INT64,
-        FLOAT32,
         FLOAT64,
-        STRING8,
-        STRING32,
-        STRING64,
-        STRING128,
         STRING256,
     }
 
     public enum SIMCONNECT_SIMOBJECT_TYPE
     {
         USER,
-        ALL,
-        AIRCRAFT,
-        HELICOPTER,
-        BOAT,
-        GROUND,
     }
 
     public enum SIMCONNECT_PERIOD
     {
-        NEVER,
-        ONCE,
-        VISUAL_FRAME,
-        SIM_FRAME,
-        SECOND,
+        SIM_FRAME = 3,
     }
 
     [Flags]
     public enum SIMCONNECT_DATA_REQUEST_FLAG
     {
-        DEFAULT = 0,
         CHANGED = 1,
-        TAGGED = 2,
     }
 
     [Flags]
     public enum SIMCONNECT_EVENT_FLAG
     {
-        DEFAULT = 0,
         GROUPID_IS_PRIORITY = 16,
     }
 
     public class SIMCONNECT_RECV
     {
-        public uint dwSize;
-        public uint dwVersion;
-        public uint dwID;
     }
 
     public class SIMCONNECT_RECV_OPEN : SIMCONNECT_RECV
     {
-        public string szApplicationName;
     }
 
     public class SIMCONNECT_RECV_EXCEPTION : SIMCONNECT_RECV
     {
         public uint dwException;
         public uint dwSendID;
-        public uint dwIndex;
     }
 
     public class SIMCONNECT_RECV_SIMOBJECT_DATA : SIMCONNECT_RECV
     {
         public uint dwRequestID;
-        public uint dwObjectID;
-        public uint dwDefineID;
         public object[] dwData;
     }
 
