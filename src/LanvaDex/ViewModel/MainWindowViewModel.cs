@@ -4,10 +4,8 @@ using CymeTix.Model.Base;
 using CymeTix.Model.MobiFlight.Joysticks;
 using LanvaDex.Model.Base;
 using MobiFlight;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Timers;
 using System.Windows;
@@ -210,10 +208,10 @@ namespace LanvaDex.ViewModel
         protected void ConnectPanels()
         {
             HidDevices = new List<SelnotoHidDevice>();
-            List<MappingProfile> profiles;
+            var profiles = new MSFS2020MappingProfileList();
             try
             {
-                profiles = JsonConvert.DeserializeObject<List<MappingProfile>>(File.ReadAllText(@"./Profiles/default.json"));
+                profiles.LoadProfile("default");
             }
             catch (Exception e)
             {
@@ -221,7 +219,7 @@ namespace LanvaDex.ViewModel
                 return;
             }
 
-            foreach (var profile in profiles)
+            foreach (var profile in profiles.mappings)
             {
                 var device = new SelnotoHidDevice()
                 {
