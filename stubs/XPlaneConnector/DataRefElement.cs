@@ -6,7 +6,6 @@ namespace XPlaneConnector
         public string DataRef { get; set; }
         public int Frequency { get; set; } = 1;
         public string Units { get; set; }
-        public string Description { get; set; }
         public float Value { get; set; }
     }
 }
