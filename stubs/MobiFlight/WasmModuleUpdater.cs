@@ -129,11 +129,12 @@ namespace MobiFlight.SimConnectMSFS
         /// <summary>
         /// Compares each shipped module file matching the pattern with its copy in the community
         /// folder, by content; a missing copy counts as different. joystick.cfg is written per
-        /// machine and is left out.
+        /// machine and is left out. An edition that is not installed has no community folder
+        /// (null) and so nothing to update: it counts as not different.
         /// </summary>
         private static bool FilesAreDifferent(string communityFolder, string pattern)
         {
-            if (communityFolder == null) return true;
+            if (communityFolder == null) return false;
 
             var source = Path.Combine(ModuleSourceFolder, "modules");
             var target = Path.Combine(communityFolder, ModuleName, "modules");
