@@ -52,11 +52,6 @@ namespace LanvaDex.ViewModel
             ConnectCommand = new RelayCommand(StartFlightSim, () => FlightSimEnabled);
 
             BoostActivator = new BoostActivator(() => BoostModeEnabled = true);
-            BoostActivator.PropertyChanged += (s, e) =>
-            {
-                if (e.PropertyName == nameof(BoostActivator.BoostActivatorOverlayVisibility))
-                    OnPropertyChanged(nameof(BoostOverlayVisibility));
-            };
             ModuleDeployer = new ModuleDeployer(UpdateMode, ContinueNormalStartUp);
         }
 
