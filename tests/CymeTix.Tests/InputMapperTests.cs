@@ -62,15 +62,21 @@ namespace CymeTix.Tests
         }
 
         [Fact]
-        public void AnUnlistedFileNameStopsTheLoad()
+        public void AnUnlistedFileIsSkippedAndAListedNameInOtherCaseLoads()
         {
             var cfgFolder = NewFolder();
             File.WriteAllLines(Path.Combine(cfgFolder, "unknown.cfg"), new[] { "Button:0=X" });
-            Assert.Throws<KeyNotFoundException>(() => new Msfs2020InputMapper().LoadConfigurations(cfgFolder));
+            File.WriteAllLines(Path.Combine(cfgFolder, "PFD.cfg"), new[] { "Button:1=AS1000_PFD_CLR" });
+            var msfs = new Msfs2020InputMapper();
+            msfs.LoadConfigurations(cfgFolder);
+            Assert.Equal(new[] { "PFD" }, msfs.InputMappings.Keys);
 
             var joyFolder = NewFolder();
             File.WriteAllLines(Path.Combine(joyFolder, "Other.joy"), new[] { "Button 0: sim/none/none" });
-            Assert.Throws<KeyNotFoundException>(() => new XplaneInputMapper().LoadConfigurations(joyFolder));
+            File.WriteAllLines(Path.Combine(joyFolder, "LanvaDex_Audio_Panel.joy"), new[] { "Button 0: sim/audio_panel/transmit_audio_com1" });
+            var xplane = new XplaneInputMapper();
+            xplane.LoadConfigurations(joyFolder);
+            Assert.Equal(new[] { "AUDIO" }, xplane.InputMappings.Keys);
         }
 
         [Fact]

@@ -9,13 +9,12 @@ namespace CymeTix.Model.Base
     public class Msfs2020InputMapper : BaseInputMapper
     {
         /// <summary>
-        /// The lookup is case-sensitive and throws KeyNotFoundException for an unlisted file name.
-        /// It runs outside the line try block, so one such file stops the whole load. Both gauge
-        /// files map to GAUGES, so their buttons merge into one list.
+        /// The lookup ignores letter case and gives null for an unlisted file name, which the
+        /// loader skips. Both gauge files map to GAUGES, so their buttons merge into one list.
         /// </summary>
         protected string MapFileNameToDeviceName(string MapFileName)
         {
-            var NameMap = new Dictionary<string, string>
+            var NameMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
             {{ "gns430.cfg","GNS430"},
              { "gns430_2.cfg","GNS430_2"},
              { "gns530.cfg","GNS530"},
@@ -34,7 +33,7 @@ namespace CymeTix.Model.Base
              { "virtual_TDSGTN750.cfg","G1000_TDSGTN750"}
             };
 
-            return NameMap[MapFileName];
+            return NameMap.TryGetValue(MapFileName, out var deviceName) ? deviceName : null;
         }
 
         public override void LoadConfigurations(string PathToConfigurations)
@@ -55,6 +54,10 @@ namespace CymeTix.Model.Base
 
                 var mapName = Path.GetFileName(file);
                 var deviceName = MapFileNameToDeviceName(mapName);
+                if (deviceName == null)
+                {
+                    continue;
+                }
 
                 //The .cfg files in FS2020
                 //    have comments which start with a '#' sign

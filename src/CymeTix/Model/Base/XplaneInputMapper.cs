@@ -11,7 +11,7 @@ namespace CymeTix.Model.Base
     {
         protected string MapFileNameToDeviceName(string MapFileName)
         {
-            var DeviceSelectorModel = new Dictionary<string, string>()
+            var DeviceSelectorModel = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
             {
                 {"LanvaDex_GNS_430.joy", "GNS430"},
                 {"LanvaDex_GNS_430_2.joy", "GNS430_2"},
@@ -27,9 +27,8 @@ namespace CymeTix.Model.Base
                 {"LanvaDex_Virtual_SG_HighPerformanceSingle.joy", "G1000_SG_SEHP"},
             };
 
-            // Every .joy file found by the loader must be listed here. An unlisted name throws
-            // KeyNotFoundException, which LoadConfigurations does not catch.
-            return DeviceSelectorModel[MapFileName];
+            // An unlisted name gives null, and LoadConfigurations skips that file.
+            return DeviceSelectorModel.TryGetValue(MapFileName, out var deviceName) ? deviceName : null;
         }
 
         public override void LoadConfigurations(String PathToConfigurations)
@@ -44,6 +43,10 @@ namespace CymeTix.Model.Base
                 var Content = File.ReadAllLines(file);
 
                 string DeviceName = MapFileNameToDeviceName(Path.GetFileName(file));
+                if (DeviceName == null)
+                {
+                    continue;
+                }
 
                 // Lines look like "Button 12: sim/GPS/g430n1_nav_com_tog". Non-matching lines are
                 // skipped without logging.
