@@ -1,5 +1,4 @@
 using CymeTix.Model.xplane;
-using System;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -74,13 +73,17 @@ namespace CymeTix.Tests
         }
 
         [Fact]
-        public void InstallConfigFailsWithoutInstallJsonOrXplane()
+        public void InstallConfigFailsWithoutXplaneOrInstallJsonOrWhenACopyFails()
         {
             using var dir = new TempWorkingDirectory();
-            Assert.Throws<InvalidOperationException>(() => ConfigInstaller.InstallConfig("GNS430", false));
+            Assert.False(ConfigInstaller.InstallConfig("GNS430", false));
 
-            SetUpXplane(dir);
+            var xplane = SetUpXplane(dir);
             Assert.False(ConfigInstaller.InstallConfig("AUDIO", false));
+
+            Directory.CreateDirectory(Path.Combine(xplane, "Output/preferences/gns.prf"));
+            Assert.False(ConfigInstaller.InstallConfig("GNS430", false));
+            Assert.Equal(Joy, File.ReadAllText(Path.Combine(xplane, "Resources/joystick configs/LanvaDex_GNS_430.joy")));
         }
 
         [Fact]

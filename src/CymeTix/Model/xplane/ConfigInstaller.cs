@@ -22,9 +22,9 @@ namespace CymeTix.Model.xplane
       
         public static bool InstallConfig(string deviceName, bool boostMode)
         {
-            // Only the first installation found is used. First() throws if the list is empty.
-            var xplaneInstallation = XplaneTools.FindXplaneInstallations().First();
-            var xplanePath = xplaneInstallation.InstallPath;
+            // Only the first installation found is used.
+            var xplaneInstallation = XplaneTools.FindXplaneInstallations().FirstOrDefault();
+            var xplanePath = xplaneInstallation?.InstallPath;
 
             // If xplane is not installed, we skip the install of config.
             if (string.IsNullOrEmpty(xplanePath))
@@ -45,20 +45,21 @@ namespace CymeTix.Model.xplane
                 return false;
             }
             
-            // copy all files to the x-plane aircraft files
+            // copy all files to the x-plane aircraft files; a failed copy makes the install fail
+            var installed = true;
             foreach (var item in configItems)
             {
                 var filter = item.Filter;
                 var sourcePath = Path.Combine(NormalizePath(Path.GetFullPath(ProfilesDirectory)), deviceName, filter);
                 // The leading separator is trimmed because Path.Combine discards earlier parts
                 // when a later part is rooted.
-                var destinationPath = Path.Combine(NormalizePath(xplanePath), item.Path.TrimStart(Path.DirectorySeparatorChar));
+                var destinationPath = Path.Combine(NormalizePath(xplanePath), item.Path.TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
                 
                 // A filter naming a directory is copied recursively into destination/filter, with
                 // no equality check or backup.
                 if (Directory.Exists(sourcePath))
                 {
-                    CopyDirectory(sourcePath, Path.Combine(destinationPath, item.Filter));
+                    installed &= CopyDirectory(sourcePath, Path.Combine(destinationPath, item.Filter));
                 }
                 else if ((item.DisableOnBoostMode.HasValue && item.DisableOnBoostMode.Value) & boostMode)
                 {
@@ -66,10 +67,10 @@ namespace CymeTix.Model.xplane
                 }
                 else
                 {
-                    CopyFiles(sourcePath, destinationPath);
+                    installed &= CopyFiles(sourcePath, destinationPath);
                 }
             }
-            return true;
+            return installed;
         }
 
         private static void DisableFiles(string sourcePath, string destinationPath)
@@ -110,7 +111,7 @@ namespace CymeTix.Model.xplane
             .ForEach(line => File.AppendAllText(destinationFileName, line + Environment.NewLine));
         }
 
-        private static void CopyFiles(string sourcePath, string destinationPath)
+        private static bool CopyFiles(string sourcePath, string destinationPath)
         {
             var sourceDirectory = Path.GetDirectoryName(sourcePath);
             var filter = Path.GetFileName(sourcePath);
@@ -122,13 +123,15 @@ namespace CymeTix.Model.xplane
             // The filter may hold wildcards such as "*.prf". GetFiles throws if the source
             // directory is missing.
             var files = Directory.GetFiles(sourceDirectory, filter);
+            var copied = true;
             foreach (var file in files)
             {
-                CopyFile(file, destinationPath);
+                copied &= CopyFile(file, destinationPath);
             }
+            return copied;
         }
 
-        private static void CopyFile(string file, string destinationPath)
+        private static bool CopyFile(string file, string destinationPath)
         {
             var fileName = Path.GetFileName(file);
             var destFile = Path.Combine(destinationPath, fileName);
@@ -139,7 +142,7 @@ namespace CymeTix.Model.xplane
                 if (File.Exists(destFile) && FilesAreEqual(file, destFile))
                 {
                     Log.Instance.log($"File {file} already exists in {destinationPath} and is identical", LogSeverity.Debug);
-                    return;
+                    return true;
                 }
                 // Copy the file over, overwriting any existing file
                 if (File.Exists(destFile))
@@ -149,16 +152,20 @@ namespace CymeTix.Model.xplane
                 }
                 File.Copy(file, destFile, true);
                 Console.WriteLine("Copied " + file + " to " + destFile);
+                return true;
             }
             catch (Exception ex)
             {
-                // A single failed copy is reported and the remaining files are still processed.
-                Console.WriteLine($"Failed to copy {file} to {destFile}: {ex.Message}");
+                // A single failed copy is reported, the remaining files are still processed and
+                // the install fails.
+                Log.Instance.log($"Failed to copy {file} to {destFile}: {ex.Message}", LogSeverity.Error);
+                return false;
             }
         }
 
-        private static void CopyDirectory(string sourceDir, string destDir)
+        private static bool CopyDirectory(string sourceDir, string destDir)
         {
+            var copied = true;
             // Create the destination directory if it doesn't exist
             Directory.CreateDirectory(destDir);
 
@@ -174,7 +181,8 @@ namespace CymeTix.Model.xplane
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine($"Failed to copy {file} to {destFile}: {ex.Message}");
+                    Log.Instance.log($"Failed to copy {file} to {destFile}: {ex.Message}", LogSeverity.Error);
+                    copied = false;
                 }
             }
 
@@ -182,8 +190,9 @@ namespace CymeTix.Model.xplane
             foreach (string subdir in Directory.GetDirectories(sourceDir))
             {
                 string destSubDir = Path.Combine(destDir, Path.GetFileName(subdir));
-                CopyDirectory(subdir, destSubDir);
+                copied &= CopyDirectory(subdir, destSubDir);
             }
+            return copied;
         }
 
         private static bool FilesAreEqual(string filePath1, string filePath2)
