@@ -71,7 +71,20 @@ namespace CymeTix.UpdateChecker
             }
 
             XmlDocument versionFile = new XmlDocument();
-            versionFile.Load(stream);
+            try
+            {
+                // Disposing the stream releases the response and its connection.
+                using (stream)
+                {
+                    versionFile.Load(stream);
+                }
+            }
+            catch (XmlException e)
+            {
+                // An unreadable list, like a failed download, reports no update.
+                Log.Instance.log($"Version list could not be read: {e.Message}", LogSeverity.Error);
+                return version_list;
+            }
 
             foreach (XmlNode version in versionFile.DocumentElement)
             {

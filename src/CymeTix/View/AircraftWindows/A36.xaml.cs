@@ -519,13 +519,13 @@ namespace CymeTix.View.AircraftWindows
                 {
                     VerticalErrorFlag_NAV2.Visibility = Visibility.Hidden;
                 }
-                if (viewData.NAV1HDOT == 0)
+                if (viewData.NAV2HDOT == 0)
                 {
-                    Nav1_HorizontalErrorFlag.Visibility = Visibility.Visible;
+                    HorizontalErrorFlag_NAV2.Visibility = Visibility.Visible;
                 }
-                if (viewData.NAV1HDOT != 0)
+                if (viewData.NAV2HDOT != 0)
                 {
-                    Nav1_HorizontalErrorFlag.Visibility = Visibility.Hidden;
+                    HorizontalErrorFlag_NAV2.Visibility = Visibility.Hidden;
                 }
             }
             if (ActiveSimType == FlightSimType.XPLANE)
@@ -870,7 +870,7 @@ namespace CymeTix.View.AircraftWindows
             else
             {
                 // If speed is not in the lookup table, interpolate
-                double interpolatedAngle = InterpolateAngle(viewData.airspeed);
+                double interpolatedAngle = InterpolateAngle(speed);
                 if (element.RenderTransform is RotateTransform rotateTransform)
                 {
                     rotateTransform.Angle = interpolatedAngle;

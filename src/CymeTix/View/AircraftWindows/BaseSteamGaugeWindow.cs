@@ -65,6 +65,7 @@ namespace CymeTix.View.AircraftWindows
         public BaseSteamGaugeWindow() : base()
         {
             SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+            Closed += Window_Closed;
 
             Detection_timer.Interval = TimeSpan.FromSeconds(1);
             Detection_timer.Tick += Detection_timer_Tick;
@@ -100,7 +101,8 @@ namespace CymeTix.View.AircraftWindows
 
                 if (newSim.ToString() == "XPLANE")
                 {
-                    // The connector is only started while IsRunningClock is 0.
+                    // The connector is only started while IsRunningClock is 0; each start replaces
+                    // the earlier connector.
                     if (IsRunningClock == 0) StartXplaneStuff();
                     // Detection stops, and the sim type is taken, only once IsRunningClock is
                     // positive.
@@ -119,6 +121,7 @@ namespace CymeTix.View.AircraftWindows
             {
                 resetTimer.Interval = TimeSpan.FromSeconds(1);
                 resetTimer.Interval = TimeSpan.FromMilliseconds(33.33);
+                resetTimer.Tick -= resettimer_Tick;
                 resetTimer.Tick += resettimer_Tick;
                 resetTimer.Start();
             }
@@ -213,6 +216,8 @@ namespace CymeTix.View.AircraftWindows
             WindowInteropHelper wih = new WindowInteropHelper(this);
             hWnd = wih.EnsureHandle();
             handleSource = HwndSource.FromHwnd(hWnd);
+            // The handle stays the same across starts, so a hook from an earlier start is removed.
+            handleSource.RemoveHook(WndProc);
             handleSource.AddHook(WndProc);
         }
 
@@ -281,12 +286,15 @@ namespace CymeTix.View.AircraftWindows
                     my_simconnect = new SimConnect("Simconnect - SELNOTO Launcher SteamGauges", hWnd, WM_USER_SIMCONNECT, null, 0);
                     initDataRequest();
                 }
-                catch (COMException)
+                catch (COMException e)
                 {
+                    IsMSFSRunning = false;
+                    Log.Instance.log("Sim refused the connection. Exception: " + e.Message, LogSeverity.Warn);
                     return;
                 }
                 catch (Exception e)
                 {
+                    IsMSFSRunning = false;
                     Log.Instance.log("Unable to connect to sim. Exception: " + e.Message, LogSeverity.Error);
                 }
             }
@@ -334,6 +342,7 @@ namespace CymeTix.View.AircraftWindows
 
         protected virtual void StartXplaneStuff()
         {
+            connector?.Stop(5000);
             connector = new XPlaneConnector.XPlaneConnector("127.0.0.1", 49000);
             connector.Start();
             DataSource(connector);
