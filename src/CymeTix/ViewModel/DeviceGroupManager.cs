@@ -122,14 +122,14 @@ namespace CymeTix.ViewModel
         {
             if (string.IsNullOrEmpty(externalAppName)) return;
 
-            _currentExternalApp = ExternalAppFactory.Create(externalAppName);
+            var externalApp = _currentExternalApp = ExternalAppFactory.Create(externalAppName);
             if (!_currentExternalApp.IsRunning)
             {
                 _currentExternalApp.Launch();
-                // A freshly launched app gets 2 seconds before it is moved. The field is read when
-                // the delay ends, not when it starts.
+                // A freshly launched app gets 2 seconds before it is moved, unless a profile
+                // switch has hidden or replaced it meanwhile.
                 Task.Delay(2000).ContinueWith(_ => 
-                    Application.Current.Dispatcher.Invoke(() => _currentExternalApp.Show(CurrentScreen)));
+                    Application.Current.Dispatcher.Invoke(() => { if (_currentExternalApp == externalApp) externalApp.Show(CurrentScreen); }));
             }
             else
             {

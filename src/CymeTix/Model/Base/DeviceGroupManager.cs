@@ -173,7 +173,7 @@ namespace CymeTix.Model.Base
                 return;
             }
 
-            _currentExternalApp = ExternalAppFactory.Create(externalAppName);
+            var externalApp = _currentExternalApp = ExternalAppFactory.Create(externalAppName);
             _currentExternalApp.StatusChanged += (sender, args) =>
             {
                 UpdateWindowStatus(args.Item1, args.Item2.Item1, args.Item2.Item2);
@@ -189,7 +189,9 @@ namespace CymeTix.Model.Base
 
                     // Wait for app to start and position it
                     await Task.Delay(2000);
-                    Application.Current.Dispatcher.Invoke(() => _currentExternalApp.Show(CurrentScreen));
+                    // A profile switch or shutdown during the delay hides or replaces the app
+                    if (_currentExternalApp == externalApp)
+                        Application.Current.Dispatcher.Invoke(() => externalApp.Show(CurrentScreen));
                 }
                 catch (InvalidOperationException ex)
                 {
@@ -200,7 +202,8 @@ namespace CymeTix.Model.Base
             {
                 // If already running, just show the window after a short delay
                 await Task.Delay(2000);
-                _currentExternalApp.Show(CurrentScreen);
+                if (_currentExternalApp == externalApp)
+                    externalApp.Show(CurrentScreen);
             }
         }
 

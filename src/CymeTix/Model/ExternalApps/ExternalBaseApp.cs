@@ -74,7 +74,7 @@ namespace CymeTix.Model.ExternalApps
         public bool IsRunning => CheckIfRunning();
 
         protected virtual bool CheckIfRunning() =>
-            Process.GetProcessesByName(WindowTitle).Length != 0;
+            Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Executable)).Length != 0;
 
         public virtual Task Install()
         {
@@ -158,7 +158,7 @@ namespace CymeTix.Model.ExternalApps
             }
 
             // Calculate new position to center in the screen
-            int newX = (int)targetWorkingArea.X;
+            int newX = (int)(targetWorkingArea.X + (targetWorkingArea.Width - maxWidth) / 2d);
             int newY = (int)(targetWorkingArea.Y + (targetWorkingArea.Height - maxHeight) / 2d);
 
             // Remember the original window style

@@ -127,7 +127,7 @@ namespace CymeTix.Model.ExternalApps
             // Wait for the TXi window to appear
             while (txiWindowRetryCount < 50 && txiWindowFound == null)
             {
-                txiWindowFound = await UIAutomationHelper.FindWindowByTitleAsync(DownloadWindowTitle);
+                txiWindowFound = await UIAutomationHelper.FindWindowByTitleAsync(WindowTitle);
 
                 if (txiWindowFound == null)
                 {
