@@ -104,8 +104,9 @@ namespace LanvaDex.ViewModel
         private void OnMsfsVersionChanged()
         {
             // A switch between editions can run this twice, the first time with both flags or
-            // neither set. With both set "v2020" wins; with neither, "NotSet" leads to the
-            // not-installed status.
+            // neither set. With both set "v2020" wins; with neither, the check waits for the
+            // flag that is set next.
+            if (!UsingMsfs2020 && !UsingMsfs2024) { return; }
             var activeVersion = UsingMsfs2020 ? "v2020" : UsingMsfs2024 ? "v2024" : "NotSet";
             
             var updater = new WasmModuleUpdater();
@@ -396,7 +397,7 @@ namespace LanvaDex.ViewModel
 
                     // check if the process has quit for up to a second
                     // if it takes longer, we assume that MSFS was started and the process will exit as soons as MSFS has finished loading
-                    if (process.ExitCode != 0 || process.WaitForExit(1000))
+                    if (process.WaitForExit(1000))
                     {
                         // an non-zero exit means some error
                         if (process.ExitCode != 0)
@@ -409,6 +410,7 @@ namespace LanvaDex.ViewModel
                 catch (Exception)
                 {
                     // we assume that there could be some internal error which could prevent start up
+                    Log.Instance.log("Store edition " + executable + " could not be started.", LogSeverity.Error);
                     FlightSimWasStarted = true;
                 }
             }

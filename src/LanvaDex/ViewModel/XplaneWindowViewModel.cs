@@ -256,20 +256,20 @@ namespace LanvaDex.ViewModel
                     continue;
                 }
 
-                foreach (var output in (profile as XplaneMappingProfile).Mapping.Keys)
-                {
-                    // The value is rounded before comparing. 2.6 gives 3 and 2.5 gives 2, so a
-                    // lamp is on only when the rounded value equals the configured one.
-                    int val = (int)System.Math.Round((value), 0);
-                    int compareVal = (profile as XplaneMappingProfile).Mapping[output].Value;
-
-                    // configured value equals value from X-Plane
-                    device.SetState(output, val == compareVal ? (byte)1 : (byte)0);
-                }
-
-                // The lock serializes Update calls on the same device across dataref callbacks.
+                // The lock serializes the state writes and Update calls on the same device across
+                // dataref callbacks.
                 lock (device)
                 {
+                    foreach (var output in (profile as XplaneMappingProfile).Mapping.Keys)
+                    {
+                        // The value is rounded before comparing. 2.6 gives 3 and 2.5 gives 2, so a
+                        // lamp is on only when the rounded value equals the configured one.
+                        int val = (int)System.Math.Round((value), 0);
+                        int compareVal = (profile as XplaneMappingProfile).Mapping[output].Value;
+
+                        // configured value equals value from X-Plane
+                        device.SetState(output, val == compareVal ? (byte)1 : (byte)0);
+                    }
                     device.Update();
                 }
                    
