@@ -11,9 +11,9 @@ namespace LanvaDex.ViewModel
     /// <summary>
     /// View model for the update popup, exposing commands to update now or later.
     /// </summary>
-    public class UdaptePopupViewModel : ObservableObject
+    public class UpdatePopupViewModel : ObservableObject
     {
-        public UdaptePopupViewModel()
+        public UpdatePopupViewModel()
         {
             this.UpdateNowCommand = new RelayCommand(UpdateNow);
             this.UpdateLaterCommand = new RelayCommand(UpdateLater);
