@@ -19,7 +19,7 @@ namespace LanvaDex
             {
                 // The logger is set up before any window, so a failure while opening a window can
                 // still be logged.
-                IntializeLogger(e.Args);
+                InitializeLogger(e.Args);
 
                 // Any argument containing "xplane" selects the X-Plane window, and the match is
                 // case-sensitive. With no such argument the MSFS 2020 window opens.
@@ -33,17 +33,17 @@ namespace LanvaDex
                     new XplaneWindow().Show();
                 }
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
                 // On failure the user sees a notice, the exception message is logged, and the app
                 // shuts down rather than running with no window.
                 MessageBox.Show("An exception occured, please check your logs for more details");
-                Log.Instance.log(Exception.Message, LogSeverity.Error);
+                Log.Instance.log(ex.Message, LogSeverity.Error);
                 Shutdown();
             }
         }
 
-        private static void IntializeLogger(String[] args)
+        private static void InitializeLogger(String[] args)
         {
             var version = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location);
             // The log goes under local application data, in folders named after the entry

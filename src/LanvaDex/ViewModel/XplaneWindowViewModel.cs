@@ -15,7 +15,7 @@ using static CymeTix.Model.xplane.XplaneTools;
 namespace LanvaDex.ViewModel
 {
     /// <summary>
-    /// View model for the rival simulator. It uses the first installation found and polls to track
+    /// View model for X-Plane. It uses the first installation found and polls to track
     /// whether the sim is running.
     /// </summary>
     public class XplaneWindowViewModel : MainWindowViewModel

@@ -11,7 +11,7 @@ namespace CymeTix.Model.Base
     {
         protected string MapFileNameToDeviceName(string MapFileName)
         {
-            var DeviceSelectorModel = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+            var NameMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
             {
                 {"LanvaDex_GNS_430.joy", "GNS430"},
                 {"LanvaDex_GNS_430_2.joy", "GNS430_2"},
@@ -28,7 +28,7 @@ namespace CymeTix.Model.Base
             };
 
             // An unlisted name gives null, and LoadConfigurations skips that file.
-            return DeviceSelectorModel.TryGetValue(MapFileName, out var deviceName) ? deviceName : null;
+            return NameMap.TryGetValue(MapFileName, out var deviceName) ? deviceName : null;
         }
 
         public override void LoadConfigurations(String PathToConfigurations)

@@ -66,9 +66,9 @@ namespace CymeTix.Model.ExternalApps
             {
                 return false;
             }
-            var hasExe = Path.Combine(path, Executable);
+            var exePath = Path.Combine(path, Executable);
             return !string.IsNullOrEmpty(path) &&
-                   File.Exists(hasExe);
+                   File.Exists(exePath);
         }
 
         public bool IsRunning => CheckIfRunning();

@@ -67,7 +67,7 @@ namespace CymeTix.View.AircraftWindows
         /// Returns a value in [-0.181, 1.819). It is added to each EGT and CHT bar so the six bars
         /// do not sit at exactly the same height.
         /// </summary>
-        public static double GetRandomValueBetweenMinus10And10()
+        public static double GetRandomBarOffset()
         {
             return random.NextDouble() * 2 - 0.181;
         }
@@ -111,31 +111,31 @@ namespace CymeTix.View.AircraftWindows
         /// ft up to 500 ft, then only about 16–17° per 500 ft. Example: 250 ft gives 67 + 0.5 × 35
         /// = 84.5°.
         /// </summary>
-        private double InterpolateAngle_RadioAltim(double airspeed)
+        private double InterpolateAngle_RadioAltim(double height)
         {
             // Callers clamp to 0–2500 first, so the starting upper point is only used at exactly
             // 2500 ft. An input of 0 returns 3.361°.
             double lowerBound = 0.0, upperBound = 2500.0;
             double lowerBoundAngle = 3.361, upperBoundAngle = 237.0;
 
-            foreach (double speed in RadioAltimiterToAngle.Keys)
+            foreach (double key in RadioAltimiterToAngle.Keys)
             {
-                if (speed <= airspeed && speed > lowerBound)
+                if (key <= height && key > lowerBound)
                 {
-                    lowerBound = speed;
-                    lowerBoundAngle = RadioAltimiterToAngle[speed];
+                    lowerBound = key;
+                    lowerBoundAngle = RadioAltimiterToAngle[key];
                 }
-                if (speed >= airspeed && speed < upperBound)
+                if (key >= height && key < upperBound)
                 {
-                    upperBound = speed;
-                    upperBoundAngle = RadioAltimiterToAngle[speed];
+                    upperBound = key;
+                    upperBoundAngle = RadioAltimiterToAngle[key];
                 }
             }
 
             if (lowerBound == upperBound)
                 return lowerBoundAngle; // The value is exactly on one of the boundaries.
 
-            double fraction = (airspeed - lowerBound) / (upperBound - lowerBound);
+            double fraction = (height - lowerBound) / (upperBound - lowerBound);
             return lowerBoundAngle + fraction * (upperBoundAngle - lowerBoundAngle);
         }
 
@@ -298,12 +298,12 @@ namespace CymeTix.View.AircraftWindows
             var egtVal = egt_f;
             double angle = 56.0 - egtVal / 25.0;
             LabelEgtTemp.Content = Convert.ToInt32(egtVal);
-            TranslateElement_Y(RectEgtOne, angle + GetRandomValueBetweenMinus10And10());
-            TranslateElement_Y(RectEgtTwo, angle + GetRandomValueBetweenMinus10And10());
-            TranslateElement_Y(RectEgtThree, angle + GetRandomValueBetweenMinus10And10());
-            TranslateElement_Y(RectEgtFour, angle + GetRandomValueBetweenMinus10And10());
-            TranslateElement_Y(RectEgtFive, angle + GetRandomValueBetweenMinus10And10());
-            TranslateElement_Y(RectEgtSix, angle + GetRandomValueBetweenMinus10And10());
+            TranslateElement_Y(RectEgtOne, angle + GetRandomBarOffset());
+            TranslateElement_Y(RectEgtTwo, angle + GetRandomBarOffset());
+            TranslateElement_Y(RectEgtThree, angle + GetRandomBarOffset());
+            TranslateElement_Y(RectEgtFour, angle + GetRandomBarOffset());
+            TranslateElement_Y(RectEgtFive, angle + GetRandomBarOffset());
+            TranslateElement_Y(RectEgtSix, angle + GetRandomBarOffset());
 
         }
         /// <summary>
@@ -315,12 +315,12 @@ namespace CymeTix.View.AircraftWindows
             var chtVal = cht_f;
             double angle = 50 - chtVal / 9.2;
             LabelChtTemp.Content = Convert.ToInt32(chtVal);
-            TranslateElement_Y(RectChtOne, angle + GetRandomValueBetweenMinus10And10());
-            TranslateElement_Y(RectChtTwo, angle + GetRandomValueBetweenMinus10And10());
-            TranslateElement_Y(RectChtThree, angle + GetRandomValueBetweenMinus10And10());
-            TranslateElement_Y(RectChtFour, angle + GetRandomValueBetweenMinus10And10());
-            TranslateElement_Y(RectChtFive, angle + GetRandomValueBetweenMinus10And10());
-            TranslateElement_Y(RectChtSix, angle + GetRandomValueBetweenMinus10And10());
+            TranslateElement_Y(RectChtOne, angle + GetRandomBarOffset());
+            TranslateElement_Y(RectChtTwo, angle + GetRandomBarOffset());
+            TranslateElement_Y(RectChtThree, angle + GetRandomBarOffset());
+            TranslateElement_Y(RectChtFour, angle + GetRandomBarOffset());
+            TranslateElement_Y(RectChtFive, angle + GetRandomBarOffset());
+            TranslateElement_Y(RectChtSix, angle + GetRandomBarOffset());
         }
         /// <summary>
         /// 4.4° per inHg, with the same zero offset and pivot as the RPM needle. Example: 25 inHg
@@ -790,10 +790,10 @@ namespace CymeTix.View.AircraftWindows
         {
             var alt = ALT;
             var angle_10000 = alt / 10000.0 * 36;
-            double angel_1000 = (alt - Math.Floor(alt / 10000) * 10000) / 1000 * 36.0;
+            double angle_1000 = (alt - Math.Floor(alt / 10000) * 10000) / 1000 * 36.0;
             double angle_100 = (alt - Math.Floor(alt / 10000) * 10000) * 0.36;
             RotateElement(_10000Needle_Image, angle_10000, 0.5, 0.5);
-            RotateElement(_1000Needle_Image, angel_1000, 0.5, 0.5);
+            RotateElement(_1000Needle_Image, angle_1000, 0.5, 0.5);
             RotateElement(_100Needle_Image, angle_100, 0.5, 0.5);
 
         }

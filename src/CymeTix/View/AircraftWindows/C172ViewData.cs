@@ -47,61 +47,61 @@ namespace CymeTix.View.AircraftWindows
         {
 	
             // Fields not assigned below keep their declared defaults.
-            C172ViewData struct2 = new C172ViewData();
-            struct2.Title = struct1.title;
-            struct2.VOR1State = struct1.nav_tofrom1;
-            struct2.VOR2State = struct1.nav_tofrom2;
-            struct2.airspeed = struct1.airspeed;
-            struct2.ALT = struct1.alt;
-            struct2.BARO = struct1.baro;
-            struct2.VACROLL = struct1.vac_adi_bank;
-            struct2.VACPITCH = struct1.vac_adi_pitch;
-            struct2.RPM = struct1.rpm;
-            struct2.VACHDG = struct1.vac_hdg;
-            struct2.HDGBUG = struct1.hdg_bug;
-            struct2.VS = struct1.vs;
+            C172ViewData viewData = new C172ViewData();
+            viewData.Title = struct1.title;
+            viewData.VOR1State = struct1.nav_tofrom1;
+            viewData.VOR2State = struct1.nav_tofrom2;
+            viewData.airspeed = struct1.airspeed;
+            viewData.ALT = struct1.alt;
+            viewData.BARO = struct1.baro;
+            viewData.VACROLL = struct1.vac_adi_bank;
+            viewData.VACPITCH = struct1.vac_adi_pitch;
+            viewData.RPM = struct1.rpm;
+            viewData.VACHDG = struct1.vac_hdg;
+            viewData.HDGBUG = struct1.hdg_bug;
+            viewData.VS = struct1.vs;
             // The sign is inverted and scaled, so a reading of 2 gives -11.
-            struct2.SlipDeg = struct1.slip_deg * -5.5;
+            viewData.SlipDeg = struct1.slip_deg * -5.5;
             // The turn rate is scaled, so a reading of 0.05 gives 20.
-            struct2.RateOfTurn = ((double)struct1.turn_rate * 400);
-            struct2.NAV2COURSE = struct1.nav_obs2;
-            struct2.NAV2HDOT = struct1.nav_cdi2;
-            struct2.NAV1COURSE = struct1.nav_obs1;
-            struct2.NAV1VDOT = struct1.nav_vdot1;
-            struct2.NAV1SOURCE = struct1.nav_source1;
-            struct2.VacinHg = struct1.sucction_pressure_inHg;
-            struct2.TasTemp = struct1.tas_calibration_temp_c;
-            struct2.AttitudePosition = struct1.att_pos;
-            struct2.NAV1_TF_FLAGS = struct1.nav_TF_FLAGS;
+            viewData.RateOfTurn = ((double)struct1.turn_rate * 400);
+            viewData.NAV2COURSE = struct1.nav_obs2;
+            viewData.NAV2HDOT = struct1.nav_cdi2;
+            viewData.NAV1COURSE = struct1.nav_obs1;
+            viewData.NAV1VDOT = struct1.nav_vdot1;
+            viewData.NAV1SOURCE = struct1.nav_source1;
+            viewData.VacinHg = struct1.sucction_pressure_inHg;
+            viewData.TasTemp = struct1.tas_calibration_temp_c;
+            viewData.AttitudePosition = struct1.att_pos;
+            viewData.NAV1_TF_FLAGS = struct1.nav_TF_FLAGS;
 
             // Any navSource1 other than 0 or 1 leaves NAV1HDOT at 0 and NAV1VDOT at the radio
             // value set above.
             if (navSource1 == 0)
             {
-                struct2.NAV1HDOT = struct1.nav_cdi1;
-                struct2.NAV1VDOT = struct1.nav_vdot1;
+                viewData.NAV1HDOT = struct1.nav_cdi1;
+                viewData.NAV1VDOT = struct1.nav_vdot1;
             }
             if (navSource1 == 1)
             {
-                struct2.NAV1HDOT = struct1.nav_obsGPS1;
-                struct2.NAV1VDOT = struct1.nav_GPS_VDOT;
+                viewData.NAV1HDOT = struct1.nav_obsGPS1;
+                viewData.NAV1VDOT = struct1.nav_GPS_VDOT;
             }
-            struct2.NAV2SOURCE = struct1.nav_source2;
+            viewData.NAV2SOURCE = struct1.nav_source2;
             // Any other navSource2 keeps the radio CDI assigned earlier and leaves NAV2VDOT at 0.
             if (navSource2 == 0)
             {
-                struct2.NAV2HDOT = struct1.nav_cdi2;
-                struct2.NAV2VDOT = struct1.nav_vdot2;
+                viewData.NAV2HDOT = struct1.nav_cdi2;
+                viewData.NAV2VDOT = struct1.nav_vdot2;
             }
             if (navSource2 == 1)
             {
-                struct2.NAV2HDOT = struct1.nav_obsGPS1;
-                struct2.NAV2VDOT = struct1.nav_GPS_VDOT2;
+                viewData.NAV2HDOT = struct1.nav_obsGPS1;
+                viewData.NAV2VDOT = struct1.nav_GPS_VDOT2;
             }
 
-            struct2.Nav1VerticalFlagIsVisible = struct1.nav1_glideslope_flag;
-            struct2.NAV1HorizontalFlagIsVisible= struct1.nav1_cdi_flag;
-            return struct2;
+            viewData.Nav1VerticalFlagIsVisible = struct1.nav1_glideslope_flag;
+            viewData.NAV1HorizontalFlagIsVisible= struct1.nav1_cdi_flag;
+            return viewData;
         }
     }
 }
