@@ -36,7 +36,7 @@ namespace CymeTix.UpdateChecker
             {
                 reason = " due to timeout";
             }
-            Log.Instance.log($"Download FAILED{reason}, probably a connection error. ({e.Status.ToString()})", LogSeverity.Error);
+            Log.Instance.log($"Download FAILED{reason}, probably a connection error. ({e.Status})", LogSeverity.Error);
         }
 
         private Dictionary<string, Dictionary<string, string>> DownloadVersionInformation(string url)
@@ -108,7 +108,6 @@ namespace CymeTix.UpdateChecker
         public void CheckForUpdate(bool BetaEnabled)
         {
             Available = false;
-            string url = UpdateUrl;
 
             // add some unique data so each user can be tracked individually
             // this way registering and keeping track of the cache id in the webserver access log
@@ -124,7 +123,7 @@ namespace CymeTix.UpdateChecker
             }
             string completeCacheId = $"{uniqueCacheId}-{Properties.Settings.Default.CacheId}-{Properties.Settings.Default.Started}";
 
-            var info = DownloadVersionInformation(url + "?cache=" + completeCacheId);
+            var info = DownloadVersionInformation(UpdateUrl + "?cache=" + completeCacheId);
 
             var currentVersion = Assembly.GetExecutingAssembly().GetName().Version;
             // Builds with major version 0 stop here, after the version list has already been
@@ -135,12 +134,11 @@ namespace CymeTix.UpdateChecker
                 return;
             }
 
-            bool Beta = BetaEnabled;
             // Find returns the first match in document order, so the list must be ordered newest
             // first. Stable entries always match, and beta entries match only when beta is
             // enabled. Every entry needs a "beta" child, or the lookup throws. Example: with 2.1.0
             // (beta) above 2.0.0 (stable), beta off picks 2.0.0 and beta on picks 2.1.0.
-            string max = info.Keys.ToList().Find(v => (Beta == true && info[v]["beta"] == "yes") || info[v]["beta"] == "no") ?? "0.0.0";
+            string max = info.Keys.ToList().Find(v => (BetaEnabled && info[v]["beta"] == "yes") || info[v]["beta"] == "no") ?? "0.0.0";
 
             var maxVersion = new Version(max);
             // Equal or older means no update. The "0.0.0" fallback always lands here because major

@@ -222,7 +222,7 @@ namespace LanvaDex.ViewModel
             timer.Elapsed += (s, e) =>
             {
                 // are we connected to flightsimulator
-                FlightSimType msfsActiveVersion = (FlightSimType) (UsingMsfs2020 ? FlightSimType.MSFS2020 : FlightSimType.MSFS2024);
+                FlightSimType msfsActiveVersion = UsingMsfs2020 ? FlightSimType.MSFS2020 : FlightSimType.MSFS2024;
                 // When UsingMsfs2020 is false the expected edition is 2024, even if neither flag
                 // is set.
                 bool isMsfsRunning = FlightSim.IsAvailable() && FlightSim.FlightSimType == msfsActiveVersion;
@@ -499,7 +499,7 @@ namespace LanvaDex.ViewModel
                 {
                     // Every mapped output receives the same value. Math.Round rounds halves to
                     // even: 2.5 gives 2, 3.5 gives 4.
-                    device.SetState(output, (byte)System.Math.Round(((sender as SimVar).Data), 0));
+                    device.SetState(output, (byte)System.Math.Round((sender as SimVar).Data, 0));
                 }
                 // Update runs once per device, after all of its outputs are set.
                 device.Update();

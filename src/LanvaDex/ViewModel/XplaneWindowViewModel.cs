@@ -213,7 +213,7 @@ namespace LanvaDex.ViewModel
             var xplaneInstallations = XplaneTools.FindXplaneInstallations();
             XplaneInstallation xplane = xplaneInstallations.FirstOrDefault();
 
-            if (xplane == null) { return; };
+            if (xplane == null) { return; }
 
             bool success = XplaneTools.Start(xplane);
             if (!success)
@@ -264,7 +264,7 @@ namespace LanvaDex.ViewModel
                     {
                         // The value is rounded before comparing. 2.6 gives 3 and 2.5 gives 2, so a
                         // lamp is on only when the rounded value equals the configured one.
-                        int val = (int)System.Math.Round((value), 0);
+                        int val = (int)System.Math.Round(value, 0);
                         int compareVal = (profile as XplaneMappingProfile).Mapping[output].Value;
 
                         // configured value equals value from X-Plane

@@ -61,7 +61,6 @@ namespace CymeTix.Model.Base
                             // Text after any further colon is dropped.
                             var MappingSplit = s.Split(':');
                             var NewMapping = new InputMapping();
-                            var Comment = "";
                             var Action = MappingSplit[1].Trim();
                             // "Button 12" becomes "12", and the mapping is stored as "Button12"
                             // with no space.
@@ -69,7 +68,7 @@ namespace CymeTix.Model.Base
 
                             NewMapping.Button = "Button" + ButtonId;
                             NewMapping.Action = Action;
-                            NewMapping.Comment = Comment;
+                            NewMapping.Comment = "";
 
                             if (!InputMappings.ContainsKey(DeviceName))
                             {

@@ -178,10 +178,9 @@ namespace CymeTix.View.AircraftWindows
 
             base.onTimerTick();
             // airspeed needle
-            var clampedSpeed = viewData.airspeed;
             // Capping at 0–290 keeps negative airspeeds on the zero stop. The interpolation still
             // runs past the last key up to 290 kt.
-            clampedSpeed = var_cap_double(clampedSpeed, 0, 290);
+            var clampedSpeed = var_cap_double(viewData.airspeed, 0, 290);
             double angle = GetAngleForAirspeed(clampedSpeed);
             RotateElement(Needle_Image, angle, 0.5, 0.5);
 
@@ -229,12 +228,10 @@ namespace CymeTix.View.AircraftWindows
         /// </summary>
         private void UpdateRadioAltimiter(double ra, double DH)
         {
-            var rv = ra;
-            rv = var_cap_double(rv, 0, 2500);
+            var rv = var_cap_double(ra, 0, 2500);
             double angle = GetAngleForRadioAltim(rv);
             RotateElement(PathRadioAltimNeedle, angle, 0.5, 0.5);
-            var dh = DH;
-            dh = var_cap_double(dh, 0, 2500);
+            var dh = var_cap_double(DH, 0, 2500);
             double Hangle = GetAngleForRadioAltim(dh);
             RotateElement(GridDhNeedle, Hangle, 0.5, 0.5);
             if (rv < dh)
@@ -295,9 +292,8 @@ namespace CymeTix.View.AircraftWindows
         /// </summary>
         private void UpdateEgt(double egt_f)
         {
-            var egtVal = egt_f;
-            double angle = 56.0 - egtVal / 25.0;
-            LabelEgtTemp.Content = Convert.ToInt32(egtVal);
+            double angle = 56.0 - egt_f / 25.0;
+            LabelEgtTemp.Content = Convert.ToInt32(egt_f);
             TranslateElement_Y(RectEgtOne, angle + GetRandomBarOffset());
             TranslateElement_Y(RectEgtTwo, angle + GetRandomBarOffset());
             TranslateElement_Y(RectEgtThree, angle + GetRandomBarOffset());
@@ -312,9 +308,8 @@ namespace CymeTix.View.AircraftWindows
         /// </summary>
         private void UpdateCht(double cht_f)
         {
-            var chtVal = cht_f;
-            double angle = 50 - chtVal / 9.2;
-            LabelChtTemp.Content = Convert.ToInt32(chtVal);
+            double angle = 50 - cht_f / 9.2;
+            LabelChtTemp.Content = Convert.ToInt32(cht_f);
             TranslateElement_Y(RectChtOne, angle + GetRandomBarOffset());
             TranslateElement_Y(RectChtTwo, angle + GetRandomBarOffset());
             TranslateElement_Y(RectChtThree, angle + GetRandomBarOffset());
@@ -360,8 +355,7 @@ namespace CymeTix.View.AircraftWindows
         /// </summary>
         private void UpdateOilTemp(double oil_temp_c)
         {
-            var oil_temp_c_value = oil_temp_c;
-            var oil_temp_f = oil_temp_c_value * 9.0 / 5.0 + 32.0;
+            var oil_temp_f = oil_temp_c * 9.0 / 5.0 + 32.0;
             TranslateElement_X(PolyOilTemp, oil_temp_f * 0.23);
             LabelOilTemp.Content = Convert.ToInt32(oil_temp_f).ToString();
         }
@@ -411,24 +405,22 @@ namespace CymeTix.View.AircraftWindows
         /// </summary>
         private void RotateTasCard(double degree_c)
         {
-            var tas = degree_c;
             if (SimIsMsfs())
             {
-                RotateTransform Needle = new RotateTransform(tas * -2.3, 0.5, 0.5);
+                RotateTransform Needle = new RotateTransform(degree_c * -2.3, 0.5, 0.5);
                 Aircard_Image.RenderTransform = Needle;
             }
             if (ActiveSimType == FlightSimType.XPLANE)
             {
-                RotateTransform Needle = new RotateTransform(tas * 100 * -1, 0.5, 0.5);
+                RotateTransform Needle = new RotateTransform(degree_c * 100 * -1, 0.5, 0.5);
                 Aircard_Image.RenderTransform = Needle;
             }
         }
         private void RotateRPM(double rpm)
         {
-            var rv = rpm;
-            if (rv > 0)
+            if (rpm > 0)
             {
-                var rotationAngle = rv * 0.0716332346200943 - 125;
+                var rotationAngle = rpm * 0.0716332346200943 - 125;
             }
 
         }
@@ -622,9 +614,9 @@ namespace CymeTix.View.AircraftWindows
             if (IsMSFSRunning)
             {
 
-                RotateElement(RollRing_Image, vacroll * 1, 0.5, 0.5);
-                RotateElement(ADI_BG_Image, vacroll * 1, 0.5, 0.5);
-                TranslateADIElement(ADI_Horizon_Image, vacpitch * -1, vacroll * 1);
+                RotateElement(RollRing_Image, vacroll, 0.5, 0.5);
+                RotateElement(ADI_BG_Image, vacroll, 0.5, 0.5);
+                TranslateADIElement(ADI_Horizon_Image, vacpitch * -1, vacroll);
             }
             if (!IsMSFSRunning)
             {
@@ -786,9 +778,8 @@ namespace CymeTix.View.AircraftWindows
         /// 84.4° and 844.2°, which is 124.2° on the dial. Math.Floor keeps the remainder positive
         /// below zero, so −500 ft gives a remainder of 9500.
         /// </summary>
-        private void RotateAltimiterNeedles(double ALT, double baro)
+        private void RotateAltimiterNeedles(double alt, double baro)
         {
-            var alt = ALT;
             var angle_10000 = alt / 10000.0 * 36;
             double angle_1000 = (alt - Math.Floor(alt / 10000) * 10000) / 1000 * 36.0;
             double angle_100 = (alt - Math.Floor(alt / 10000) * 10000) * 0.36;
@@ -803,8 +794,7 @@ namespace CymeTix.View.AircraftWindows
         /// </summary>
         private void RotateAltimiterCard(double baro)
         {
-            var baroVal = baro;
-            var angle = var_cap_double(baroVal, 28.1f, 30.7f);
+            var angle = var_cap_double(baro, 28.1f, 30.7f);
             RotateElement(AltimCard_Image, (angle - 29.1) * 160 / 1.6 * -1 + 0.6, 0.5, 0.5);
         }
         /// <summary>
@@ -916,8 +906,7 @@ namespace CymeTix.View.AircraftWindows
         /// </summary>
         public void TranslateADIElement(UIElement element, double pixel, double roll)
         {
-            float tmpadipixel = Convert.ToSingle(pixel);
-            tmpadipixel = var_cap(tmpadipixel, -25, 25);
+            float tmpadipixel = var_cap(Convert.ToSingle(pixel), -25, 25);
             var pitchtransform = new TransformGroup();
             pitchtransform.Children.Add(new TranslateTransform
                 (0, tmpadipixel * 2.65));
@@ -927,20 +916,20 @@ namespace CymeTix.View.AircraftWindows
         }
 
         /// <summary>
-        /// The simulator is matched by enum name; any other type leaves the element untouched. The
+        /// Only MSFS 2020 and X-Plane move the element; any other type leaves it untouched. The
         /// MSFS value is in percent over 100 and moves 50 px per unit; the X-Plane value moves 2 px
         /// per unit.
         /// </summary>
         public void TranslateATT_PLANE_Element(UIElement element, double pixel)
         {
 
-            if (ActiveSimType.ToString() == "MSFS2020")
+            if (ActiveSimType == FlightSimType.MSFS2020)
             {
                 var pitchtransform = new TransformGroup();
                 pitchtransform.Children.Add(new TranslateTransform(0, pixel * -50));
                 element.RenderTransform = pitchtransform;
             }
-            if (ActiveSimType.ToString() == "XPLANE")
+            if (ActiveSimType == FlightSimType.XPLANE)
             {
                 var pitchtransform = new TransformGroup();
                 pitchtransform.Children.Add(new TranslateTransform(0, pixel * -2));
@@ -981,8 +970,7 @@ namespace CymeTix.View.AircraftWindows
             base.DataSource(connector);
             connector.Subscribe(CustomDataRefs.FuelFlow_EngineOne, 60, (element, value) =>
             {
-                double fuelFlowGph = KgPerSecondToGallonsPerHour(value);
-                viewData.FuelFlow_Gph = fuelFlowGph;
+                viewData.FuelFlow_Gph = KgPerSecondToGallonsPerHour(value);
             });
             connector.Subscribe(CustomDataRefs.XP_DH_FEET, 60, (element, value) =>
             {
@@ -1100,8 +1088,7 @@ namespace CymeTix.View.AircraftWindows
             connector.Subscribe(XPlaneConnector.DataRefs.DataRefs.Flightmodel2MiscHasCrashed, 60, (element, value) =>
             {
                 // Any nonzero value counts as crashed.
-                bool hascrashed = Convert.ToBoolean(value);
-                Crashed = hascrashed;
+                Crashed = Convert.ToBoolean(value);
             });
             connector.Subscribe(XPlaneConnector.DataRefs.DataRefs.Cockpit2GaugesIndicatorsRollVacuumDegPilot, 60, (element, value) =>
             {
@@ -1129,13 +1116,11 @@ namespace CymeTix.View.AircraftWindows
             });
             connector.Subscribe(XPlaneConnector.DataRefs.DataRefs.Cockpit2RadiosIndicatorsNav1FlagGlideslopeMech, 60, (element, value) =>
             {
-                var rv = Convert.ToBoolean(value);
-                viewData.ReceiveGS_NAV1 = rv;
+                viewData.ReceiveGS_NAV1 = Convert.ToBoolean(value);
             });
             connector.Subscribe(XPlaneConnector.DataRefs.DataRefs.Cockpit2RadiosIndicatorsNav2FlagGlideslopeMech, 60, (element, value) =>
             {
-                var rv = Convert.ToBoolean(value);
-                viewData.ReceiveGS_NAV2 = rv;
+                viewData.ReceiveGS_NAV2 = Convert.ToBoolean(value);
             });
             connector.Subscribe(XPlaneConnector.DataRefs.DataRefs.CockpitMiscVacuum, 60, (element, value) =>
             {

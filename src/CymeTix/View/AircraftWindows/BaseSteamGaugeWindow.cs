@@ -99,7 +99,7 @@ namespace CymeTix.View.AircraftWindows
             {
                 var newSim = FlightSim.FlightSimType;
 
-                if (newSim.ToString() == "XPLANE")
+                if (newSim == FlightSimType.XPLANE)
                 {
                     // The connector is only started while IsRunningClock is 0; each start replaces
                     // the earlier connector.

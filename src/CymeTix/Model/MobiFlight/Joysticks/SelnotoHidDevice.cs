@@ -229,7 +229,7 @@ namespace CymeTix.Model.MobiFlight.Joysticks {
                               DeviceLabel = $"Button{bIndex}",
                               ControllerIndex = Index,
                               Type = DeviceType.Button,
-                              Value = newState.Buttons[bIndex] == true ? 0 : 1,
+                              Value = pressed ? 0 : 1,
                           });
                     }
                 }
@@ -284,7 +284,7 @@ namespace CymeTix.Model.MobiFlight.Joysticks {
             try {
                 byte[] buf = new byte[64];
                 buf[0] = 0x2; // required
-                buf[1] = boostModeEnabled == true ? (byte)0x0A : (byte)0x07;
+                buf[1] = boostModeEnabled ? (byte)0x0A : (byte)0x07;
 
                 // Add timeout to prevent indefinite blocking
                 using var cts = new CancellationTokenSource(TimeSpan.FromSeconds(5));
