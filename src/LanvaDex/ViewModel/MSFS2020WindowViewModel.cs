@@ -467,7 +467,7 @@ namespace LanvaDex.ViewModel
         {
             // Only this window message drives SimConnect receiving; every other message is
             // ignored.
-            if (msg == 1027)
+            if (msg == SimConnectCache.WM_USER_SIMCONNECT)
             {
                 SimConnectCache.ReceiveSimConnectMessage();
             }
